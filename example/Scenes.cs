@@ -53,7 +53,7 @@ public static class Scenes
         level.bossHealth = Add<Text>("BossHP");
         level.bossHealth.gameObject.SetActive(false);
 
-        var projectile = Add<ProjectileController>("Projectile", new Vector2(0, 0));
+        var projectile = Add<ProjectileController>("Projectile");
         projectile.gameObject.AddComponent<Collider2D>().size = new Vector2(0.5f, 0.5f);
         Engine.Template(projectile.gameObject);
 
@@ -78,9 +78,9 @@ public static class Scenes
 
         level.pauseMenu = new GameObject("PauseMenu");
         Button("Save", level.SavePlayer, level.pauseMenu);
-        var exit = Button("Exit", null, level.pauseMenu).gameObject.AddComponent<NavigateMenu>();
-        exit.level = level;
-        exit.GetComponent<Button>().onClick.AddListener(() => exit.SwitchScene("OverWorld"));
+        var navigate = level.pauseMenu.AddComponent<NavigateMenu>();
+        navigate.level = level;
+        Button("Exit", () => navigate.SwitchScene("OverWorld"), level.pauseMenu);
         level.pauseMenu.SetActive(false);
     }
 
@@ -96,15 +96,11 @@ public static class Scenes
         return monster;
     }
 
-    static Button Button(string name, UnityAction onClick, GameObject parent)
+    static void Button(string name, UnityAction onClick, GameObject parent)
     {
         var button = Add<Button>(name);
         button.transform.parent = parent?.transform;
-        if (onClick != null)
-        {
-            button.onClick.AddListener(onClick);
-        }
-        return button;
+        button.onClick.AddListener(onClick);
     }
 
     static T Add<T>(string name, Vector2 position = default) where T : Component, new()
