@@ -140,15 +140,15 @@ public class MonsterController : MonoBehaviour
     {
         ProjectileController projectile = collision.gameObject.GetComponent<ProjectileController>();
 
-        if (projectile && hp >= 0)
+        if (projectile && hp > 0)
         {
             float damage = projectile.damage;
 
-            // Piercing projectiles deal no damage here, and a projectile that has already hit
-            // deals none either.
-            if (!projectile.pierce && !projectile.hasHit)
+            // A piercing projectile keeps its collider and damages every monster it passes; any
+            // other deals damage only on its first hit.
+            if (projectile.pierce || !projectile.hasHit)
             {
-                collision.enabled = false;
+                collision.enabled = projectile.pierce;
                 TakeDamge(damage);
             }
 

@@ -37,8 +37,8 @@ public class ProjectileController : MonoBehaviour
 
     public void OnEnemyHit()
     {
-        // hasHit is set even on piercing projectiles, and the monster checks it before applying
-        // damage.
+        // hasHit is set even on piercing projectiles; the monster checks it only on those that
+        // don't pierce.
         hasHit = true;
 
         // Consume the Arrow

@@ -27,10 +27,10 @@ public class TurretController : MonoBehaviour
             state = 1;
             animator.SetInteger("State", state);
             timeSinceLastAttack = 0;
-            // Default attackSpeed 2 gives speed 1; the else branch restores 1 next frame.
+            // Default attackSpeed 2 gives speed 1; the else branch restores 1 once the attack ends.
             animator.speed = attackSpeed / 2;
         }
-        else
+        else if (state == 0)
         {
               animator.speed = 1;
         }

@@ -170,10 +170,13 @@ public class JobTests
         Assert.False(projectile);
     }
 
-    [Fact]
-    public void Projectiles_DamageOnlyOneOfTwoOverlappingMonsters()
+    [Theory]
+    [InlineData(false, 19)]
+    [InlineData(true, 18)]
+    public void Projectiles_DamageOneOfTwoOverlappingMonstersOrBothWhenPiercing(bool pierce, float hpLeft)
     {
         EnterLevel();
+        Level.squirrels[0].projectile.GetComponent<ProjectileController>().pierce = pierce;
         (Level.maxEnemies, Level.spawnRate) = (2, 0.1f);
         Wait(0.3f);
         var monsters = Level.spawnedEnemies.Select(e => e.GetComponent<MonsterController>()).ToList();
@@ -182,7 +185,7 @@ public class JobTests
         {
             Wait(0.02f);
         }
-        Assert.Equal(19, monsters.Sum(m => m.hp));
+        Assert.Equal(hpLeft, monsters.Sum(m => m.hp));
     }
 
     [Fact]
