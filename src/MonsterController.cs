@@ -149,14 +149,14 @@ public class MonsterController : MonoBehaviour
             if (projectile.pierce || !projectile.hasHit)
             {
                 collision.enabled = projectile.pierce;
-                TakeDamge(damage);
+                TakeDamage(damage);
             }
 
             projectile.OnEnemyHit();
         }
     }
 
-    private void TakeDamge(float damage)
+    private void TakeDamage(float damage)
     {
         hp -= damage;
 
