@@ -142,14 +142,12 @@ public class MonsterController : MonoBehaviour
 
         if (projectile && hp > 0)
         {
-            float damage = projectile.damage;
-
             // A piercing projectile keeps its collider and damages every monster it passes; any
             // other deals damage only on its first hit.
             if (projectile.pierce || !projectile.hasHit)
             {
                 collision.enabled = projectile.pierce;
-                TakeDamage(damage);
+                TakeDamage(projectile.damage);
             }
 
             projectile.OnEnemyHit();
